@@ -32,6 +32,17 @@ namespace Cylatra.OCR.Filter.Tests
             }
         }
 
+        static void AssertFilled(Bitmap bmp, int x, int y, int width, int height, Color color)
+        {
+            for (int yy = y; yy < y + height; yy++)
+            {
+                for (int xx = x; xx < x + width; xx++)
+                {
+                    Assert.Equal(color.ToArgb(), bmp.GetPixel(xx, yy).ToArgb());
+                }
+            }
+        }
+
         [Fact]
         public void StrayDotGoesAndBlockStays()
         {
@@ -46,13 +57,7 @@ namespace Cylatra.OCR.Filter.Tests
             Assert.Same(bmp, result);
             Assert.Equal(White, bmp.GetPixel(1, 1).ToArgb());
             Assert.Equal(White, bmp.GetPixel(7, 5).ToArgb());
-            for (int y = 4; y < 7; y++)
-            {
-                for (int x = 4; x < 7; x++)
-                {
-                    Assert.Equal(Color.Black.ToArgb(), bmp.GetPixel(x, y).ToArgb());
-                }
-            }
+            AssertFilled(bmp, 4, 4, 3, 3, Color.Black);
         }
 
         [Fact]
@@ -64,25 +69,18 @@ namespace Cylatra.OCR.Filter.Tests
 
             new CNClearDotAndLine(3, false, false).Run(bmp);
 
-            for (int x = 1; x < 9; x++)
-            {
-                Assert.Equal(White, bmp.GetPixel(x, 1).ToArgb());
-            }
+            AssertFilled(bmp, 1, 1, 8, 1, Color.White);
             // Its corners have three dark neighbours, which is not fewer than three.
-            for (int y = 5; y < 8; y++)
-            {
-                for (int x = 3; x < 6; x++)
-                {
-                    Assert.Equal(Color.Black.ToArgb(), bmp.GetPixel(x, y).ToArgb());
-                }
-            }
+            AssertFilled(bmp, 3, 5, 3, 3, Color.Black);
         }
+
+        static readonly Color Blue = Color.FromArgb(40, 60, 200);
 
         // A 3x3 block of one dark colour with another colour in its centre.
         static Bitmap Patch(Color centre)
         {
             Bitmap bmp = Picture(5, 5);
-            Fill(bmp, 1, 1, 3, 3, Color.FromArgb(40, 60, 200));
+            Fill(bmp, 1, 1, 3, 3, Blue);
             bmp.SetPixel(2, 2, centre);
             return bmp;
         }
@@ -108,7 +106,7 @@ namespace Cylatra.OCR.Filter.Tests
             bmp = Patch(shade);
             new CNClearDotAndLine(1, true, true).Run(bmp);
             Assert.Equal(White, bmp.GetPixel(2, 2).ToArgb());
-            Assert.Equal(Color.FromArgb(40, 60, 200).ToArgb(), bmp.GetPixel(1, 1).ToArgb());
+            Assert.Equal(Blue.ToArgb(), bmp.GetPixel(1, 1).ToArgb());
         }
 
         [Fact]
