@@ -107,6 +107,12 @@ namespace Cylatra.OCR.Filter.Tests
             new CNClearDotAndLine(1, true, true).Run(bmp);
             Assert.Equal(White, bmp.GetPixel(2, 2).ToArgb());
             Assert.Equal(Blue.ToArgb(), bmp.GetPixel(1, 1).ToArgb());
+
+            // Black has zero channels, and it still matches itself.
+            bmp = Picture(5, 5);
+            Fill(bmp, 1, 1, 3, 3, Color.Black);
+            new CNClearDotAndLine(1, false, true).Run(bmp);
+            AssertFilled(bmp, 1, 1, 3, 3, Color.Black);
         }
 
         [Fact]
